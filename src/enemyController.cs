@@ -42,7 +42,7 @@ public class enemyController : MonoBehaviour
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
         }
 
-        // seitlich is never assigned here, so it stays false and this branch always runs.
+        // beSeitlich sets seitlich before Start for the first enemy of each part.
         if (!seitlich)
         {
             //maximale länge betrachtet: 5x5
@@ -79,6 +79,14 @@ public class enemyController : MonoBehaviour
 
             max *= dir;
             min *= dir;
+
+            // On the left side both bounds are mirrored, so swap them to keep min below max.
+            if (max < min)
+            {
+                float storage = min;
+                min = max;
+                max = storage;
+            }
         }
 
         //speeeeeeeed
@@ -87,6 +95,7 @@ public class enemyController : MonoBehaviour
 
     private void beSeitlich()
     {
+        seitlich = true;
         max = 5;
         min = Random.Range(1f, 4f);
 
