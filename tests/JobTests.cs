@@ -172,6 +172,7 @@ public class JobTests : IDisposable {
 		foreach (List<float> x in xs.Select (x => x.Skip (2).ToList ())) {
 			float side = Math.Sign (x [0]);
 			Assert.All (x, v => Assert.InRange (v * side, 1, 5));
+			Assert.All (x.Zip (x.Skip (1), (a, b) => Math.Abs (b - a)), step => Assert.InRange (step, 0, 0.051f));
 			Assert.Equal (5, x.Max (v => v * side), 3);
 			Assert.InRange (x.Min (v => v * side), 1, 4);
 			Assert.Contains (x.SkipWhile (v => v * side < 5), v => v * side < 4.9f);
