@@ -222,7 +222,7 @@ namespace UnityEngine {
 					Call (p.target, p.method);
 			}
 			invokes.RemoveAll (p => !p.target);
-			Live<Animation> ().ForEach (a => a.Step ());
+			Scene ().SelectMany (g => g.components.OfType<Animation> ()).ToList ().ForEach (a => a.Step ());
 			Input.EndFrame ();
 		}
 
