@@ -104,7 +104,6 @@ namespace UnityEngine {
 	public class Component : Object {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 		internal override bool alive => gameObject.alive;
 
 		public T GetComponent<T> () where T : Component => gameObject.GetComponent<T> ();

@@ -47,7 +47,6 @@ namespace UnityEngine {
 
 	public static class Mathf {
 		public static float Lerp (float a, float b, float t) => a + (b - a) * Math.Clamp (t, 0, 1);
-		public static float Abs (float f) => Math.Abs (f);
 		public static int Abs (int value) => Math.Abs (value);
 	}
 
