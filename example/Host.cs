@@ -197,7 +197,7 @@ public class Host {
 		}
 	}
 
-	public static int Count (string name) => Engine.Scene ().Count (g => g.name == name + "(Clone)");
+	public static List<GameObject> Clones (string name) => Engine.Scene ().Where (g => g.name == name + "(Clone)").ToList ();
 
 	/// <summary>What the screen shows.</summary>
 	public string Show () {
@@ -213,8 +213,8 @@ public class Host {
 			"menu characters: " + string.Join (", ", menuChars.Where (m => m.activeSelf).Select (m => m.name + " " + (charClips.FirstOrDefault (m.GetComponent<Animation> ().IsPlaying) ?? "-")
 				+ (m.transform.FindChild ("Splash").gameObject.activeSelf ? " with splash" : ""))),
 			"camera: " + Camera.main.transform.position,
-			"ladder parts: " + Count ("LadderPart") + " (" + scene.Count (g => g.name == "LadderPart(Clone)" && g.activeSelf) + " shown) + top " + Count ("LadderTop")
-				+ ", enemies: " + Count ("Enemy") + ", clouds: " + Count ("Cloud"));
+			"ladder parts: " + Clones ("LadderPart").Count + " (" + Clones ("LadderPart").Count (g => g.activeSelf) + " shown) + top " + Clones ("LadderTop").Count
+				+ ", enemies: " + Clones ("Enemy").Count + ", clouds: " + Clones ("Cloud").Count);
 	}
 
 	/// <summary>Arguments: a random seed (random when none), Android or iOS, the prefs file.</summary>

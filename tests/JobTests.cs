@@ -34,15 +34,13 @@ public class JobTests : IDisposable {
 		return h;
 	}
 
-	protected static List<GameObject> Clones (string name) => Engine.Scene ().Where (g => g.name == name + "(Clone)").ToList ();
-
 	protected static Animation Animal (Host h) => new [] { "Cat", "Dog", "Turtle" }.Select (a => h.player.transform.FindChild (a).gameObject).Single (g => g.activeSelf).GetComponent<Animation> ();
 
 	protected static Vector3 Cam => Camera.main.transform.position;
 
 	/// <summary>Jumps with the enemies out of the way and plays on until the next stage is under way.</summary>
 	protected static void FinishStage (Host h) {
-		Clones ("Enemy").ForEach (e => e.SetActive (false));
+		Host.Clones ("Enemy").ForEach (e => e.SetActive (false));
 		h.Command ("tap 540");
 		h.Run (6.5f);
 	}
@@ -51,7 +49,7 @@ public class JobTests : IDisposable {
 	protected static void HitEnemy (Host h) {
 		h.Command ("tap 540");
 		h.Run (0.1f);
-		h.player.transform.position = Clones ("Enemy").First (e => e.activeSelf).transform.position;
+		h.player.transform.position = Host.Clones ("Enemy").First (e => e.activeSelf).transform.position;
 		h.Run (3.3f);
 	}
 
@@ -64,7 +62,7 @@ public class JobTests : IDisposable {
 		Assert.Equal ("Best", h.menu.txtHighscore.text);
 		Assert.Equal (1, PlayerPrefs.GetInt ("showAds"));
 		Assert.True (Animal (h).IsPlaying ("Idle " + Animal (h).gameObject.name));
-		Assert.All (Clones ("LadderPart"), p => Assert.False (p.activeSelf));
+		Assert.All (Host.Clones ("LadderPart"), p => Assert.False (p.activeSelf));
 		Assert.All (h.menuChars, m => Assert.True (m.activeSelf));
 		h.Run (0.5f);
 		Assert.Equal (25.5f, h.player.transform.position.y, 3);
@@ -75,13 +73,13 @@ public class JobTests : IDisposable {
 		Host h = Launch ();
 		h.game.stage = 3;
 		h.game.prepareStart ();
-		Assert.Equal (new float[] { 0, 10, 20, 30, 40, 50 }, Clones ("LadderPart").Select (p => p.transform.position.y));
-		Assert.Equal (6 * 4 + 6, Clones ("Cloud").Count);
-		Assert.Equal (60, Clones ("LadderTop").Single ().transform.position.y);
-		Assert.NotNull (Clones ("LadderTop").Single ().transform.FindChild ("planke"));
+		Assert.Equal (new float[] { 0, 10, 20, 30, 40, 50 }, Host.Clones ("LadderPart").Select (p => p.transform.position.y));
+		Assert.Equal (6 * 4 + 6, Host.Clones ("Cloud").Count);
+		Assert.Equal (60, Host.Clones ("LadderTop").Single ().transform.position.y);
+		Assert.NotNull (Host.Clones ("LadderTop").Single ().transform.FindChild ("planke"));
 		Assert.Equal (66, h.player.transform.position.y);
 		Assert.Equal ("90m", h.game.txtPoints.text);
-		List<float> heights = Clones ("Enemy").Select (e => e.transform.position.y).ToList ();
+		List<float> heights = Host.Clones ("Enemy").Select (e => e.transform.position.y).ToList ();
 		Assert.Equal (10, heights.Count);
 		for (int part = 1; part < 6; part++) {
 			float[] inPart = heights.Where (y => Math.Round (y / 10) == part).ToArray ();
@@ -95,7 +93,7 @@ public class JobTests : IDisposable {
 		Host h = Launch ();
 		h.Click ("TapToPlay");
 		Assert.Equal ("MenuOut", h.anim.lastTrigger);
-		Assert.All (Clones ("LadderPart"), p => Assert.True (p.activeSelf));
+		Assert.All (Host.Clones ("LadderPart"), p => Assert.True (p.activeSelf));
 		Assert.All (h.menuChars, m => Assert.False (m.activeSelf));
 		h.Run (0.4f);
 		h.Command ("tap 540");
@@ -109,7 +107,7 @@ public class JobTests : IDisposable {
 	[Fact]
 	public void Jump_PushesUpMovesThePlankAndPlaysTheFallClipOnTheWayDown () {
 		Host h = Playing ();
-		Transform plank = Clones ("LadderTop").Single ().transform.FindChild ("planke");
+		Transform plank = Host.Clones ("LadderTop").Single ().transform.FindChild ("planke");
 		float z = plank.position.z;
 		Rigidbody body = h.player.GetComponent<Rigidbody> ();
 		string name = Animal (h).gameObject.name;
@@ -149,7 +147,7 @@ public class JobTests : IDisposable {
 	[Fact]
 	public void CameraFollow_StaysFourBelowTheFallingPlayerAndNeverBelowOne () {
 		Host h = Playing ();
-		Clones ("Enemy").ForEach (e => e.SetActive (false));
+		Host.Clones ("Enemy").ForEach (e => e.SetActive (false));
 		h.Command ("tap 540");
 		h.Run (1.5f);
 		Assert.Equal (h.player.transform.position.y - 4, Cam.y, 3);
@@ -163,7 +161,7 @@ public class JobTests : IDisposable {
 		Host h = Launch ();
 		h.game.stage = 5;
 		h.game.prepareStart ();
-		List<GameObject> firsts = Clones ("Enemy").Where ((e, i) => i % 2 == 0).ToList ();
+		List<GameObject> firsts = Host.Clones ("Enemy").Where ((e, i) => i % 2 == 0).ToList ();
 		List<float>[] xs = firsts.Select (e => new List<float> ()).ToArray ();
 		h.Run (15, _ => {
 			for (int i = 0; i < firsts.Count; i++)
@@ -187,7 +185,7 @@ public class JobTests : IDisposable {
 		FinishStage (h);
 		h.Command ("tap 540");
 		h.Run (0.1f);
-		h.player.transform.position = Clones ("Enemy").First ().transform.position;
+		h.player.transform.position = Host.Clones ("Enemy").First ().transform.position;
 		h.Run (0);
 		Assert.False (h.game.play);
 		h.Run (1.2f);
@@ -208,17 +206,17 @@ public class JobTests : IDisposable {
 	[Fact]
 	public void Water_SplashesAndBuildsTheNextStage () {
 		Host h = Playing ();
-		Clones ("Enemy").ForEach (e => e.SetActive (false));
+		Host.Clones ("Enemy").ForEach (e => e.SetActive (false));
 		h.Command ("tap 540");
 		h.Command ("tap 900");
 		while (h.game.play)
 			h.Run (0);
-		Assert.Equal (h.player.transform.position.x, Clones ("Splash").Single ().transform.position.x);
+		Assert.Equal (h.player.transform.position.x, Host.Clones ("Splash").Single ().transform.position.x);
 		Assert.True (Animal (h).IsPlaying ("Success " + Animal (h).gameObject.name));
 		h.Run (1.5f);
 		Assert.Equal (2, h.game.stage);
 		Assert.Equal ("60m", h.game.txtPoints.text);
-		Assert.Equal (4, Clones ("LadderPart").Count);
+		Assert.Equal (4, Host.Clones ("LadderPart").Count);
 		h.Run (0.5f);
 		Assert.True (h.game.play);
 		Assert.Equal (h.player.transform.position.y - 4, Cam.y, 3);
@@ -231,8 +229,8 @@ public class JobTests : IDisposable {
 		HitEnemy (h);
 		Assert.True (h.Click ("Back"));
 		Assert.Equal ("GameOverOut", h.anim.lastTrigger);
-		Assert.Equal (2, Clones ("LadderPart").Count);
-		Assert.All (Clones ("LadderPart"), p => Assert.False (p.activeSelf));
+		Assert.Equal (2, Host.Clones ("LadderPart").Count);
+		Assert.All (Host.Clones ("LadderPart"), p => Assert.False (p.activeSelf));
 		Assert.Equal ("30m", h.menu.txtPoints.text);
 	}
 
