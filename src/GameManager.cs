@@ -197,10 +197,10 @@ public class GameManager : MonoBehaviour {
 		GameObject currentLadder = null;
 
 		for (int i = 0; i < 2 * stage; i++) {
-			currentLadder = Instantiate (laderPart, new Vector3 (0, curHeight, 1), new Quaternion (0, 0, 0, 0)) as GameObject;
+			currentLadder = Instantiate (laderPart, new Vector3 (0, curHeight, 1), Quaternion.identity) as GameObject;
 			for (int cl = 0; cl < 4; cl++) {
 				float dif = UnityEngine.Random.Range (-4.0f, 5.0f);
-				GameObject cg = Instantiate (clouds [UnityEngine.Random.Range(0, clouds.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + dif, 5), new Quaternion (0, 0, 0, 0)) as GameObject;
+				GameObject cg = Instantiate (clouds [UnityEngine.Random.Range(0, clouds.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + dif, 5), Quaternion.identity) as GameObject;
 				cloudsList.Add (cg);
 			}
 
@@ -218,7 +218,7 @@ public class GameManager : MonoBehaviour {
 							currentSide = UnityEngine.Random.Range (-4, 5);
 						}
 					}
-					GameObject enemy = Instantiate (enemys [UnityEngine.Random.Range(0,enemys.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + currentSide, 0), new Quaternion (0, 0, 0, 0)) as GameObject;
+					GameObject enemy = Instantiate (enemys [UnityEngine.Random.Range(0,enemys.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + currentSide, 0), Quaternion.identity) as GameObject;
 					// Only the first enemy of each part receives beSeitlich; every enemy prefab
 					// must handle it, or SendMessage logs an error.
 					if (lastSide == -100) {
@@ -234,11 +234,11 @@ public class GameManager : MonoBehaviour {
 		}
 
 		txtPoints.text = "" + stage * 30 + "m";
-		currentLadder = Instantiate (laderTop, new Vector3 (0, curHeight, 1), new Quaternion (0, 0, 0, 0)) as GameObject;
+		currentLadder = Instantiate (laderTop, new Vector3 (0, curHeight, 1), Quaternion.identity) as GameObject;
 
 		for (int cl = 0; cl < 6; cl++) {
 			float dif = UnityEngine.Random.Range (-4.0f, 10.0f);
-			GameObject cg = Instantiate (clouds [UnityEngine.Random.Range(0, clouds.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + dif, 10), new Quaternion (0, 0, 0, 0)) as GameObject;
+			GameObject cg = Instantiate (clouds [UnityEngine.Random.Range(0, clouds.Length)], new Vector3 (UnityEngine.Random.Range (-4.5f, 4.5f), curHeight + dif, 10), Quaternion.identity) as GameObject;
 			cloudsList.Add (cg);
 		}
 

@@ -21,7 +21,7 @@ public class camController : MonoBehaviour
         if (gameManager.play)
         {
             // Follows only while the player is less than 4 units above the camera, so the camera
-            // never scrolls back down when the player falls.
+            // follows the fall but does not rise with the jump.
             if(player.transform.position.y-4 < transform.position.y)
             {
                 if (transform.position.y > 1f)

@@ -35,6 +35,8 @@ namespace UnityEngine {
 			this.w = w;
 		}
 
+		public static Quaternion identity => new Quaternion (0, 0, 0, 1);
+
 		/// <summary>Degrees about z, then x, then y.</summary>
 		public static Quaternion Euler (Vector3 euler) {
 			double r = Math.PI / 360;
