@@ -24,7 +24,7 @@ public class waterTrigger : MonoBehaviour
         {
             // The splash is placed at the player's x but with a fixed height and depth, so it
             // always sits on the water surface.
-            GameObject splashReal = Instantiate(splash, new Vector3(other.transform.position.x, -5, -1), Quaternion.identity) as GameObject;
+            Instantiate(splash, new Vector3(other.transform.position.x, -5, -1), Quaternion.identity);
             // Checking play lets only the first contact per run trigger the water outcome.
             gameManager.plantschbecken();
         }
